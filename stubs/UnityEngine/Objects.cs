@@ -20,7 +20,6 @@ namespace UnityEngine
         public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
         {
             var copy = new GameObject(original.name + "(Clone)") { tag = original.tag };
-            copy.SetActive(original.activeSelf);
             copy.transform.position = position;
             copy.transform.rotation = rotation;
             copy.transform.localScale = original.transform.localScale;
@@ -221,7 +220,8 @@ namespace UnityEngine
                     CircleCollider2D a = all[i], b = all[j];
                     if (a.GetComponent<Rigidbody2D>() == null && b.GetComponent<Rigidbody2D>() == null) continue;
                     if (((Vector2)(a.transform.position - b.transform.position)).magnitude >= a.size + b.size) continue;
-                    bool enter = now.Add((a, b)) && !touching.Contains((a, b));
+                    now.Add((a, b));
+                    bool enter = !touching.Contains((a, b));
                     if (a.isTrigger || b.isTrigger)
                     {
                         if (enter) Tell(a, "OnTriggerEnter2D", b);
@@ -239,11 +239,11 @@ namespace UnityEngine
         //to the scripts of both objects, disabled ones too
         static void Tell(Collider2D a, string message, Collider2D b)
         {
-            bool collision = message == "OnCollisionEnter2D";
-            foreach (var script in a.gameObject.components.OfType<MonoBehaviour>().ToList())
-                script.Send(message, collision ? new Collision2D { gameObject = b.gameObject } : b);
-            foreach (var script in b.gameObject.components.OfType<MonoBehaviour>().ToList())
-                script.Send(message, collision ? new Collision2D { gameObject = a.gameObject } : a);
+            foreach (var (to, other) in new[] { (a, b), (b, a) })
+            {
+                foreach (var script in to.gameObject.components.OfType<MonoBehaviour>())
+                    script.Send(message, message == "OnCollisionEnter2D" ? new Collision2D { gameObject = other.gameObject } : other);
+            }
         }
 
         internal static IEnumerable<CircleCollider2D> Colliders() => Objects().SelectMany(o => o.components.OfType<CircleCollider2D>());
