@@ -132,6 +132,11 @@ public class GameTests
         Run(4);
         Assert.InRange(ship.position.x, 5.4f, 5.6f);
         Assert.Equal(0f, ship.position.y, 3);
+        //local control toward the left edge stays inside the limits
+        Engine.mouse = new Vector3(0f, 300f, 0f);
+        Run(150);
+        Assert.True(ship != null);
+        Assert.Equal(-6f, ship.position.x, 3);
     }
 
     [Fact]
@@ -235,12 +240,12 @@ public class GameTests
     public void WavesComeAtSpawnPointsAndTheGameEndsWhenAllAreSpent()
     {
         Load("Game");
-        var spawned = new List<(bool, Vector2)>();
+        var spawned = new List<(bool, Vector2, float)>();
         Assert.True(Until(() =>
         {
             foreach (var enemy in Object.FindObjectsOfType<Enemy>().Where(e => e.enabled))
             {
-                spawned.Add((enemy.projectile != null, enemy.transform.position));
+                spawned.Add((enemy.projectile != null, enemy.transform.position, Time.time));
                 enemy.enabled = false;
                 Object.Destroy(enemy.gameObject);
             }
@@ -248,6 +253,8 @@ public class GameTests
         }));
         Assert.Equal(new[] { false, false, false, true, true }, spawned.Select(s => s.Item1));
         Assert.All(spawned, s => Assert.Equal(new[] { 5f, 4f }, new[] { System.Math.Abs(s.Item2.x), System.Math.Abs(s.Item2.y) }));
+        //waveDelay (1 s) before the next wave's spawn delay (0.5 s)
+        Assert.InRange(spawned[3].Item3 - spawned[2].Item3, 1.5f, 1.6f);
     }
 
     [Fact]
@@ -328,6 +335,10 @@ public class GameTests
         Run(1);
         Assert.Null(GameObject.Find("PausePanel"));
         Assert.Equal("disabled", Shown("PauseIndicator"));
+        //no pause after game over: the game stays frozen
+        Manager.GameOver();
+        Press("Pause");
+        Assert.False(Object.FindObjectOfType<Player>().enabled);
     }
 
     [Fact]

@@ -20,7 +20,7 @@ public class Enemy : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        _player = GameObject.FindGameObjectWithTag("Player").transform;
+        if (GameObject.FindGameObjectWithTag("Player") != null) _player = GameObject.FindGameObjectWithTag("Player").transform;
         sideway = Random.Range(0, 2);
         if (sideway == 0) sideway = -1;
     }
@@ -37,13 +37,13 @@ public class Enemy : MonoBehaviour
             RaycastHit2D hit = Physics2D.Raycast(transform.position + transform.up, transform.up);
             
             //if player is center screen and in range, shoot center
-            if ((hit.collider.gameObject.tag == "Player" || hit.collider.gameObject.tag == "Shield") && distance.magnitude < shootRange && shootCD <= 0)
+            if (hit.collider != null && (hit.collider.gameObject.tag == "Player" || hit.collider.gameObject.tag == "Shield") && distance.magnitude < shootRange && shootCD <= 0)
             {
                 GameObject aux = Instantiate(projectile, transform.position, transform.rotation);
                 aux.name = "Projectile";
                 shootCD = shootDelay;
             }
-            else if (hit.collider.gameObject.tag == "Enemy")
+            else if (hit.collider != null && hit.collider.gameObject.tag == "Enemy")
             {
                 transform.position += sideway * 1.5f * Vector3.right * Time.deltaTime;
             }

@@ -115,7 +115,7 @@ public class GameManager : MonoBehaviour
         }
 
         //pause
-        if (Input.GetButtonDown("Pause") || Input.GetButtonDown("Cancel"))
+        if ((Input.GetButtonDown("Pause") || Input.GetButtonDown("Cancel")) && !gameOverPanel.activeSelf)
         {
             DisableAll(!paused);
             pausePanel.SetActive(paused);

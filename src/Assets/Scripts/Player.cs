@@ -60,6 +60,8 @@ public class Player : MonoBehaviour
         else //local
         {
             transform.position += speed * (xMovement() * this.transform.right + yMovement() * this.transform.up).normalized * Time.deltaTime;
+            //the limits above are on the screen's axes: hold the ship inside them
+            transform.position = new Vector3(Mathf.Clamp(transform.position.x, lowerLeftLimit.x, upperRightLimit.x), Mathf.Clamp(transform.position.y, lowerLeftLimit.y, upperRightLimit.y), 0);
         }
         //rotate character
         transform.rotation = Quaternion.LookRotation(transform.forward, mousePosition - transform.position);

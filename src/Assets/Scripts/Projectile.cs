@@ -24,6 +24,7 @@ public class Projectile : MonoBehaviour
             if(detonationDelay <= 0)
             {
                 Detonate();
+                isTimed = false;
             }
             else
             {

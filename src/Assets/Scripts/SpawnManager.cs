@@ -26,7 +26,7 @@ public class SpawnManager : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if(_player == null)
+        if(_player == null && GameObject.FindGameObjectWithTag("Player") != null)
         {
             _player = GameObject.FindGameObjectWithTag("Player").transform;
         }
@@ -73,6 +73,7 @@ public class SpawnManager : MonoBehaviour
         else if (waveIndex < waves.Length - 1)
         {
             waveIndex++;
+            waveDelayCD = waveDelay;
         }
         //empty waves (end)
         else
