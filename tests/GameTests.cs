@@ -5,8 +5,8 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// One test a job: each loads a scene of the example and runs its frames through the
-// stand-in, as the program does. One class, so the tests run one after another.
+// One test for each thing the game does: each loads a scene of the example and runs its
+// frames through the stand-in, as the program does. One class, so the tests run one after another.
 public class GameTests
 {
     static GameObject chaser, gunship;
